@@ -173,8 +173,8 @@ public class ShopView : MonoBehaviour
 
     public void xmbtn_onclik()
     {
-        // Adds the same 50 gold as the video reward and refreshes the label and box cover.
-        DataManager.Instance.ChangeGold(_AdsGold);
-        RefreshGoldTxt();
+        // The ad SDK calls this once the video started by OnClickAdsGold has been watched, so it
+        // hands on to the video reward, which also lifts the cover.
+        ClickAdsGoldCallBack(true);
     }
 }
