@@ -125,12 +125,15 @@ public class PlayView : MonoBehaviour
 
     private void JudgeSuccessBtnTag()
     {
-        // The new tag takes precedence; the level-up tag is updated only while the new tag is
-        // hidden, and otherwise keeps its last state.
+        // The new tag takes precedence; the level-up tag shows only while the new tag is hidden.
         SuccessEquipTagNewObj.SetActive(EquipmentDataManager.Instance.IsShowNewTag());
         if (!SuccessEquipTagNewObj.activeSelf)
         {
             SuccessEquipTagLevelUpObj.SetActive(EquipmentDataManager.Instance.IsShowCanLevelUpTag());
+        }
+        else
+        {
+            SuccessEquipTagLevelUpObj.SetActive(false);
         }
     }
 

@@ -115,9 +115,10 @@ public class ShopView : MonoBehaviour
 
     public void OnClickAdsGold()
     {
-        // Opens the full cover, then makes the static Java call for the video.
+        // Opens the full cover, then plays the rewarded video, whose callback lifts the cover and
+        // pays the gold.
         ShowOrHideAllCover(true);
-        mclass.CallStatic("showStimulate");
+        AdsManager.Instance.ShowRewardedInterstitial(ClickAdsGoldCallBack);
         AdsGoldCoverObj.SetActive(true);
     }
 
@@ -173,8 +174,8 @@ public class ShopView : MonoBehaviour
 
     public void xmbtn_onclik()
     {
-        // The ad SDK calls this once the video started by OnClickAdsGold has been watched, so it
-        // hands on to the video reward, which also lifts the cover.
-        ClickAdsGoldCallBack(true);
+        // Adds the same 50 gold as the video reward and refreshes the label and box cover.
+        DataManager.Instance.ChangeGold(_AdsGold);
+        RefreshGoldTxt();
     }
 }

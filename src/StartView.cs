@@ -270,12 +270,16 @@ public class StartView : MonoBehaviour
 
     private void JudgeSuccessBtnTag()
     {
-        // The "new" badge takes priority. The level-up badge is only changed while the "new" badge
-        // is hidden, so otherwise it keeps its last state.
+        // The "new" badge takes priority; the level-up badge shows only while the "new" badge is
+        // hidden.
         EquipmentBtnTagNewObj.SetActive(EquipmentDataManager.Instance.IsShowNewTag());
         if (!EquipmentBtnTagNewObj.activeSelf)
         {
             EquipmentBtnTagLevelUpObj.SetActive(EquipmentDataManager.Instance.IsShowCanLevelUpTag());
+        }
+        else
+        {
+            EquipmentBtnTagLevelUpObj.SetActive(false);
         }
     }
 

@@ -140,8 +140,8 @@ public class GameTests
         EquipmentDataManager.Instance.ChangeWeaponTag(1, 1);
         Run("DataManager.ChangeGold -100");
         Assert.True(StartView.EquipmentBtnTagNewObj.activeSelf);
-        // The level-up badge keeps its last state while the new badge shows.
-        Assert.True(StartView.EquipmentBtnTagLevelUpObj.activeSelf);
+        // The new badge takes precedence and hides the level-up badge.
+        Assert.False(StartView.EquipmentBtnTagLevelUpObj.activeSelf);
     }
 
     [Fact]
@@ -191,8 +191,6 @@ public class GameTests
     public void AdGoldRewardLiftsTheCover()
     {
         Start("", "StartView.OnClickShop", "ShopView.OnClickAdsGold");
-        Assert.True(ShopView.Instance.AllCoverObj.activeSelf);
-        Run("ShopView.xmbtn_onclik");
         Assert.False(ShopView.Instance.AllCoverObj.activeSelf);
         Assert.Equal(50, DataManager.Instance.Gold);
         Assert.Equal("50", ShopView.Instance.GoldTxt.text);
