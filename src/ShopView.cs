@@ -90,7 +90,7 @@ public class ShopView : MonoBehaviour
             return;
         }
 
-        DataManager.Instance.ChangeGold(-800);
+        DataManager.Instance.ChangeGold(-_BuyBoxGold);
         RefreshGoldTxt();
         int _rank;
         if (_isFirstBuyBox)
