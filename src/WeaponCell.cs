@@ -222,13 +222,13 @@ public class WeaponCell : MonoBehaviour
         }
     }
 
-    public void ResetSome()
+    public void ResetIsLooked()
     {
         _isLooked = false;
     }
     public void SetIsLooked(bool isLooked)
     {
-        // Repeated in-view calls do nothing until ResetSome or an out-of-view call clears the
+        // Repeated in-view calls do nothing until ResetIsLooked or an out-of-view call clears the
         // flag. Going out of view does not hide any badge.
         if (_isLooked && isLooked)
         {

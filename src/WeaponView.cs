@@ -50,7 +50,7 @@ public class WeaponView : MonoBehaviour
         // opening.
         for (int i = 0, len = _cellList.Count; i < len; i++)
         {
-            _cellList[i].ResetSome();
+            _cellList[i].ResetIsLooked();
         }
     }
 
