@@ -29,7 +29,7 @@ public class ShopView : MonoBehaviour
     private bool _isFirstBuyBox;
 
     static ShopView _instance;
-    public AndroidJavaClass mclass;
+    public AndroidJavaClass AdManagerClass;
     public static ShopView Instance
     {
         get
@@ -48,7 +48,7 @@ public class ShopView : MonoBehaviour
         // The saved box count decides whether the next box is treated as the first one.
         _isFirstBuyBox = PlayerPrefs.GetInt("BuyBoxCount", 0)==0;
       
-        mclass = new AndroidJavaClass("com.pmads.common.ADManager");//初始化
+        AdManagerClass = new AndroidJavaClass("com.pmads.common.ADManager");//初始化
         AdsGoldCoverObj.SetActive(true);
         Debug.Log("iioopp --------"+gameObject.name);
         
@@ -59,27 +59,27 @@ public class ShopView : MonoBehaviour
     {
         
         // Each pack button makes the same static Java call.
-        mclass.CallStatic("showStimulate");
+        AdManagerClass.CallStatic("showStimulate");
     }
 
     public void OnClick900()
     {
-        mclass.CallStatic("showStimulate");
+        AdManagerClass.CallStatic("showStimulate");
     }
     
     public void OnClick5000()
     {
-        mclass.CallStatic("showStimulate");
+        AdManagerClass.CallStatic("showStimulate");
     }
     
     public void OnClick11000()
     {
-        mclass.CallStatic("showStimulate");
+        AdManagerClass.CallStatic("showStimulate");
     }
     
     public void OnClick24000()
     {
-        mclass.CallStatic("showStimulate");
+        AdManagerClass.CallStatic("showStimulate");
     }
     
     public void OnClickBuyBox()
