@@ -1,6 +1,6 @@
 /*
- * One test a job, each through the scene as the program builds it and the commands it takes, on a
- * fresh save file, then the rules the jobs rest on.
+ * Tests of each screen's work through the scene as the program builds it and the commands it
+ * takes, on a fresh save file, then of the rules that work rests on.
  */
 using System;
 using System.IO;
